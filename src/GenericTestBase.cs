@@ -1,0 +1,84 @@
+using MileZo.Testing.UnitTest;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace MileZo.Testing.UnitTest
+{
+    /// <summary>
+    /// One fixture instance is shared by every test in a class, so the built provider and its
+    /// singletons outlive each test method.
+    /// </summary>
+    public abstract class GenericTestBase : IClassFixture<GenericTestFixture>
+    {
+        protected GenericTestFixture TestFixture { get; }
+
+        protected ITestOutputHelper TestOutputHelper { get; }
+
+        protected IConfiguration Configuration => TestFixture.Configuration;
+
+        protected IServiceProvider ServiceProvider => TestFixture.RootServiceProvider;
+
+        protected event Action<IServiceCollection> OnConfigureServices;
+
+        protected GenericTestBase(GenericTestFixture unitTestFixture, ITestOutputHelper testOutputHelper)
+        {
+            TestFixture = unitTestFixture;
+            TestOutputHelper = testOutputHelper;
+
+            // Replaces the fixture's hook on every construction; it only takes effect if the root
+            // provider has not been built yet.
+            unitTestFixture.ConfigureServices = (services) =>
+            {
+                services.AddSingleton(testOutputHelper);
+
+                // Handlers must be attached in a derived constructor before the first
+                // ServiceProvider access, or they never run.
+                OnConfigureServices?.Invoke(services);
+            };
+        }
+
+        protected void WriteLine(string message)
+        {
+            TestOutputHelper.WriteLine(message);
+        }
+
+        protected T GetService<T>()
+        {
+            return GetRequiredService<T>();
+        }
+
+
+        protected T GetRequiredService<T>()
+        {
+            // Each call creates a new scope, so scoped services differ between calls; the scope is
+            // not disposed here.
+            var services = ServiceProvider.CreateScope();
+
+            return services.ServiceProvider.GetRequiredService<T>();
+        }
+
+        protected T TryGetService<T>()
+        {
+            var services = ServiceProvider.CreateScope();
+
+            // Builds T from its constructor parameters even when T itself is not registered.
+            return services.ServiceProvider.TryGetService<T>();
+        }
+
+        protected void ScopedServiceProvider(Action<IServiceProvider> serviceAction)
+        {
+            var scope = ServiceProvider.CreateScope();
+
+            serviceAction.Invoke(scope.ServiceProvider);
+        }
+
+        protected Task ScopedServiceProvider(Func<IServiceProvider, Task> serviceAction)
+        {
+            var scope = ServiceProvider.CreateScope();
+
+            return serviceAction.Invoke(scope.ServiceProvider);
+        }
+    }
+}
