@@ -26,12 +26,14 @@ namespace MileZo.Testing.UnitTest
         {
             TestFixture = unitTestFixture;
             TestOutputHelper = testOutputHelper;
+            unitTestFixture.TestOutputHelper = testOutputHelper;
 
             // Replaces the fixture's hook on every construction; it only takes effect if the root
             // provider has not been built yet.
             unitTestFixture.ConfigureServices = (services) =>
             {
-                services.AddSingleton(testOutputHelper);
+                // The fixture forwards to the output helper of whichever test is running.
+                services.AddSingleton<ITestOutputHelper>(unitTestFixture);
 
                 // Handlers must be attached in a derived constructor before the first
                 // ServiceProvider access, or they never run.
@@ -69,16 +71,16 @@ namespace MileZo.Testing.UnitTest
 
         protected void ScopedServiceProvider(Action<IServiceProvider> serviceAction)
         {
-            var scope = ServiceProvider.CreateScope();
+            using var scope = ServiceProvider.CreateScope();
 
             serviceAction.Invoke(scope.ServiceProvider);
         }
 
-        protected Task ScopedServiceProvider(Func<IServiceProvider, Task> serviceAction)
+        protected async Task ScopedServiceProvider(Func<IServiceProvider, Task> serviceAction)
         {
-            var scope = ServiceProvider.CreateScope();
+            using var scope = ServiceProvider.CreateScope();
 
-            return serviceAction.Invoke(scope.ServiceProvider);
+            await serviceAction.Invoke(scope.ServiceProvider);
         }
     }
 }

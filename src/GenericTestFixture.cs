@@ -1,12 +1,13 @@
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Xunit.Abstractions;
 
 namespace MileZo.Testing.UnitTest
 {
     /// <summary>
     /// Test Fixture
     /// </summary>
-    public class GenericTestFixture
+    public class GenericTestFixture : ITestOutputHelper, IDisposable
     {
         private readonly IServiceCollection _services;
         private ServiceProvider _serviceProvider;
@@ -17,6 +18,11 @@ namespace MileZo.Testing.UnitTest
         internal IConfigurationRoot Configuration { get; }
 
         internal Action<IServiceCollection> ConfigureServices { get; set; }
+
+        /// <summary>
+        /// Output helper of the test now running; the registered ITestOutputHelper writes to it.
+        /// </summary>
+        internal ITestOutputHelper TestOutputHelper { get; set; }
 
         public GenericTestFixture()
         {
@@ -61,6 +67,21 @@ namespace MileZo.Testing.UnitTest
 
                 return _serviceProvider;
             }
+        }
+
+        void ITestOutputHelper.WriteLine(string message)
+        {
+            TestOutputHelper.WriteLine(message);
+        }
+
+        void ITestOutputHelper.WriteLine(string format, params object[] args)
+        {
+            TestOutputHelper.WriteLine(format, args);
+        }
+
+        public void Dispose()
+        {
+            _serviceProvider?.Dispose();
         }
     }
 

@@ -35,8 +35,8 @@ namespace MileZo.Testing.UnitTest
             }
             catch (InvalidOperationException)
             {
-                // The provider keeps the helper of the test that built it, which refuses once that
-                // test has ended; the line is dropped rather than failing a later test.
+                // The helper refuses once its test has ended, as when a singleton logs while the
+                // fixture disposes the provider; the line is dropped rather than failing the run.
             }
         }
 

@@ -63,12 +63,16 @@ namespace MileZo.Testing.UnitTest.Tests
         public void FirstTestLogs()
         {
             GetService<Worker>().Logger.LogInformation("first");
+
+            Assert.Contains("Information: first", ((TestOutputHelper)TestOutputHelper).Output);
         }
 
         [Fact]
         public void SecondTestLogs()
         {
             GetService<Worker>().Logger.LogInformation("second");
+
+            Assert.Contains("Information: second", ((TestOutputHelper)TestOutputHelper).Output);
         }
     }
 }
