@@ -1,4 +1,3 @@
-using MileZo.Testing.UnitTest;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
