@@ -55,17 +55,17 @@ namespace MileZo.Testing.UnitTest
         {
             // Each call creates a new scope, so scoped services differ between calls; the scope is
             // not disposed here.
-            var services = ServiceProvider.CreateScope();
+            var scope = ServiceProvider.CreateScope();
 
-            return services.ServiceProvider.GetRequiredService<T>();
+            return scope.ServiceProvider.GetRequiredService<T>();
         }
 
         protected T TryGetService<T>()
         {
-            var services = ServiceProvider.CreateScope();
+            var scope = ServiceProvider.CreateScope();
 
             // Builds T from its constructor parameters even when T itself is not registered.
-            return services.ServiceProvider.TryGetService<T>();
+            return scope.ServiceProvider.TryGetService<T>();
         }
 
         protected void ScopedServiceProvider(Action<IServiceProvider> serviceAction)
